@@ -191,6 +191,7 @@ namespace TorriVik.RummySport
             gameObject.SetActive(true);
             amount.text = SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetGoldWinningVal().ToString();
             UpdatePlayerData();
+            KYCandBankStatusCheck();
             ToggleManager.allowSwitchOff = true;
             foreach (QuickDepositData quickdata in QuickDepositToggles)
             {

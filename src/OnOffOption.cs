@@ -1,0 +1,8 @@
+namespace TorriVik.RummySport
+{
+    public enum OnOffOption
+    {
+        ON,
+        OFF
+    }
+}
