@@ -158,7 +158,9 @@ namespace UnityEngine
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (Step(routine))
+            if (!owner.gameObject.activeInHierarchy)
+                Debug.LogError("no coroutine starts on the inactive " + owner.gameObject.name);
+            else if (Step(routine))
                 coroutines.Add((owner, routine));
         }
 
