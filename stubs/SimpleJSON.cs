@@ -40,16 +40,6 @@ namespace SimpleJSON
         {
             return !(a == b);
         }
-
-        public override bool Equals(object obj)
-        {
-            return base.Equals(obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
     }
 
     public class JSONObject : JSONNode

@@ -35,7 +35,6 @@ namespace UnityEngine
             parent?.children.Add(this);
         }
 
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (parent == null || parent.activeInHierarchy);
         public IEnumerable<Component> Components => components;
 
