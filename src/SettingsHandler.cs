@@ -50,12 +50,12 @@ namespace TorriVik.RummySport
         }
 
         /// <summary>
-        /// Slider value goes straight to AudioListener.volume, so the slider range should stay
-        /// within 0 to 1.
+        /// Slider value becomes AudioListener.volume while sound is on, so the slider range should
+        /// stay within 0 to 1; with sound off the value is only saved.
         /// </summary>
         public void OnSliderValueChanged(float val)
         {
-            AudioListener.volume = val;
+            AudioListener.volume = SingletonMonoBehaviour<GameController>.Instance.isSound ? val : 0;
             SingletonMonoBehaviour<CommonFunctions>.Instance.SetVolumePref(val);
         }
 

@@ -251,8 +251,7 @@ namespace TorriVik.RummySport
             amountInput.text = string.Empty;
         }
         /// <summary>
-        /// Uses only the first bank-details entry; indexing [0] happens before the length check in
-        /// the condition, so an empty array throws rather than being skipped.
+        /// Uses only the first bank-details entry; an empty array is skipped.
         /// </summary>
         public void UpdatePlayerData()
         {
@@ -269,8 +268,8 @@ namespace TorriVik.RummySport
             Debug.Log("22222" + SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()?.ToString());
             Debug.Log("33333" + BankName?.ToString());
             Debug.Log("44444" + SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails().Length.ToString());
-            Debug.Log("55555" + string.IsNullOrEmpty(SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].AccNumber));
-            if (SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].BankName != "" && BankName != null && SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails().Length != 0 && SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].AccNumber != "")
+            Debug.Log("55555" + (SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails().Length == 0 || string.IsNullOrEmpty(SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].AccNumber)));
+            if (SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails().Length != 0 && SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].BankName != "" && BankName != null && SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].AccNumber != "")
             {
                 BankName.text = SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].BankName + " (" + SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails()[0].AccNumber + ")";
             }
@@ -454,8 +453,8 @@ namespace TorriVik.RummySport
                     {
                         LoggerUtils.Log(body);
                         JSONNode jdata = JSONObject.Parse(body);
-                        // Only code 200 in the body counts as success; other codes leave the
-                        // loader hidden with no message and submit disabled.
+                        // Only code 200 in the body counts as success; other codes show the
+                        // failure message and give submit back.
                         if (jdata["code"] == 200)
                         {
                             if (SingletonMonoBehaviour<UIController>.Instance.rummyportraitmenu != null)
@@ -471,24 +470,28 @@ namespace TorriVik.RummySport
                             });
                             SingletonMonoBehaviour<GameController>.Instance.alertWindow.ShowMessage("Withdraw amount request sent successfully", "Payment Success!", "#33A46B");
                         }
+                        else
+                        {
+                            StartCoroutine(DoShowErrorMsg("Something went wrong, please try again later!"));
+                        }
                     }
                 }, 20);
             
         }
 
         /// <summary>
-        /// int.Parse throws on decimal or non-numeric text; the negative branch resets to 0.
+        /// float.Parse throws on non-numeric text; the negative branch resets to 0.
         /// </summary>
         public void OnEditValueInputFld()
         {
-            if (string.IsNullOrWhiteSpace(amountInput.text) || int.Parse(amountInput.text) < 0)
+            if (string.IsNullOrWhiteSpace(amountInput.text) || float.Parse(amountInput.text) < 0)
             {
                 amountValue = 0;
                 amountInput.text = amountValue.ToString();
             }
             else
             {
-                amountValue = int.Parse(amountInput.text);
+                amountValue = float.Parse(amountInput.text);
             }
             if (amountValue > maxValue)
             {

@@ -146,6 +146,9 @@ public class LobbyTests : IDisposable
         Do("click SettingsHandler.ShowMe", "slide _volumeSlider 0.3");
         Assert.Equal(0.3f, AudioListener.volume);
         Assert.Equal(0.3f, Common.GetVolumeValue());
+        Do("toggle _toggleSound off", "slide _volumeSlider 0.5");
+        Assert.Equal(0, AudioListener.volume);
+        Assert.Equal(0.5f, Common.GetVolumeValue());
     }
 
     [Fact]
@@ -293,6 +296,8 @@ public class LobbyTests : IDisposable
         Do("type amountInput 50");
         Assert.Equal("50", Amount());
         Assert.False(Pressable("submitGo"));
+        Do("type amountInput 250.5");
+        Assert.True(Pressable("submitGo"));
     }
 
     [Fact]
