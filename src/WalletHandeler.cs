@@ -135,7 +135,7 @@ namespace TorriVik.RummySport
                 ChipsBalance.text = SingletonMonoBehaviour<CommonFunctions>.Instance.GetAmountAbreviation(SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetSilverVal(), true);
             // Status enum name with underscores turned to spaces, e.g. PENDING_FOR_APPROVAL shows
             // as "PENDING FOR APPROVAL".
-            kycStatus.text = (SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetKYCStatus()).ToString().Replace('_', ' ');
+            kycStatus.text = SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetKYCStatus().ToString().Replace('_', ' ');
             if (KYCIcon != null)
             {
                 if (SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetKYCStatus() == KYCStatusState.APPROVED)

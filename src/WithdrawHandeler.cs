@@ -414,7 +414,6 @@ namespace TorriVik.RummySport
         {
             SingletonMonoBehaviour<UIController>.Instance.ShowLoading();
             var bankDetails = SingletonMonoBehaviour<GameController>.Instance.CurrentPlayerData.GetBankDetails();
-            var jsonnode = bankDetails[0];
 
             JSONNode joBankDetailData = new JSONObject();
             joBankDetailData.Add("account_name", bankDetails[0].AccName);
@@ -437,7 +436,7 @@ namespace TorriVik.RummySport
             LoggerUtils.Log(url);
             // One-second wait after showing the loader, before the call is made.
             yield return new WaitForSeconds(1);
-            // Form-data POST; the trailing 20 is passed to the network call as its final argument.
+            // Form-data POST that gives up after 20 seconds.
             SingletonMonoBehaviour<WebApiManager>.Instance.GetNetWorkCall(NetworkCallType.POST_METHOD_USING_FORMDATA,
                 url,
                 getCollectParams, (bool isSuccess, string error, string body) =>
@@ -504,7 +503,7 @@ namespace TorriVik.RummySport
                 amountInput.text = amountValue.ToString();
             }
 
-            SetSubmitBtn((amountValue >= minValue && amountValue <= maxValue));
+            SetSubmitBtn(amountValue >= minValue && amountValue <= maxValue);
         }
 
         private void SetSubmitBtn(bool state)
